@@ -535,8 +535,9 @@ namespace MinoTia.EIS
                     participant.ParticipantObjectID = eventType;
 
                     // In this branch and the two below, the lifecycle is assigned unconditionally
-                    // and the Specified flag is left unchanged.
+                    // and the Specified flag is set with it, so the lifecycle is written.
                     participant.ParticipantObjectDataLifeCycle = eventLifeCycle;
+                    participant.ParticipantObjectDataLifeCycleSpecified = true;
                     participant.ParticipantObjectSensitivity = "normal";
                     participant.ParticipantObjectTypeCode = 2;
 
@@ -552,6 +553,7 @@ namespace MinoTia.EIS
                     participant.ParticipantObjectID = eventType;
 
                     participant.ParticipantObjectDataLifeCycle = eventLifeCycle;
+                    participant.ParticipantObjectDataLifeCycleSpecified = true;
                     participant.ParticipantObjectSensitivity = "normal";
                     participant.ParticipantObjectTypeCode = 2;
 
@@ -567,6 +569,7 @@ namespace MinoTia.EIS
                     participant.ParticipantObjectID = eventType;
 
                     participant.ParticipantObjectDataLifeCycle = eventLifeCycle;
+                    participant.ParticipantObjectDataLifeCycleSpecified = true;
                     participant.ParticipantObjectSensitivity = "normal";
                     participant.ParticipantObjectTypeCode = 2;
 
