@@ -473,7 +473,7 @@ namespace MinoTia.EIS
                 // one that requested the event.
                 message.ActiveParticipant.Add(
                     new AuditMessageActiveParticipant(
-                        (CodedValueType[])null,
+                        null,
                         userId,
                         null,
                         alternateUserId,
