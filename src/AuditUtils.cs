@@ -23,7 +23,7 @@ namespace MinoTia.EIS
         /// <summary>
         /// The service identifier passed with every message this class builds or sends.
         /// </summary>
-        private static readonly string EISServiceInd = AuditTrail.CodeSystem.SrvID.EIS;
+        private static readonly string EISServiceId = AuditTrail.CodeSystem.SrvID.EIS;
 
         /// <summary>
         /// Reads the audit switch once per process. Changing "AuditProtocol" later has no effect
@@ -77,7 +77,7 @@ namespace MinoTia.EIS
             {
                 // Starts from the helper's base message for this service and facility. The
                 // branches below fill in the event and participant parts.
-                AuditMessage message = AuditTrailHelper.GetAuditMessage(EISServiceInd, AuditFacility.EIS);
+                AuditMessage message = AuditTrailHelper.GetAuditMessage(EISServiceId, AuditFacility.EIS);
 
                 // This category decides two later steps: whose identity is recorded (server or
                 // client), and whether a participant object is attached. Only the entity and query
@@ -643,7 +643,7 @@ namespace MinoTia.EIS
             try
             {
                 if (isAuditEnabled)
-                    AuditLogger.LogMessage(level, facility, EISServiceInd, message, contractList);
+                    AuditLogger.LogMessage(level, facility, EISServiceId, message, contractList);
             }
             finally
             {
@@ -676,7 +676,7 @@ namespace MinoTia.EIS
                 // CreateMessage runs only when auditing is on, so a disabled service never builds
                 // the message or reads server or client identity.
                 if (isAuditEnabled)
-                    AuditLogger.LogMessage(level, facility, EISServiceInd,
+                    AuditLogger.LogMessage(level, facility, EISServiceId,
                                            CreateMessage(eventType, parameters),
                                            contractList);
 
