@@ -87,7 +87,7 @@ namespace MinoTia.EIS
                 // only when it is non-zero.
                 byte eventLifeCycle = 0;
 
-                #region EntityActivity
+                #region ApplicationActivity
                 // Start and stop share the ApplicationActivity type and differ only in the
                 // indicator codes. Both are logged with action E and outcome Success.
                 if (eventType == AuditTrail.CodeSystem.EIS.ApplicationStart)
@@ -169,7 +169,7 @@ namespace MinoTia.EIS
                              );
                     #endregion APPLICATION
                 }
-                #endregion EntityActivity
+                #endregion ApplicationActivity
 
                 #region EntityAction
                 else if (eventType == AuditTrail.CodeSystem.EIS.CreateEntity)
